@@ -591,7 +591,7 @@ public class GameManager : MonoBehaviour
         if (localizationId == "seconds" || localizationId == LOC.Get("seconds"))
         {
 
-            if (SDH.Data.gameMode == GameMode.Single)
+            if (SDH.Data.gameMode == GameMode.CHAMPIONSHIP)
             {
                 Invoke("CheckEndGame", 1.7f);
             }

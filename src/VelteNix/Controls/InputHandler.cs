@@ -1,5 +1,4 @@
 using System;
-using VelteNix.Controls.Listeners;
 using VelteNix.Controls.Model;
 using UnityEngine.EventSystems;
 using UnityEngine;

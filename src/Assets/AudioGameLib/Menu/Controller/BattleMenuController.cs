@@ -3,9 +3,6 @@ using UnityEngine;
 using VelteNix.Menu.Model;
 using VelteNix.Menu.Controller;
 using VelteNix.Controls;
-using VelteNix.Audio.FMOD;
-using VelteNix.Inventory.Model;
-using VelteNix.Inventory.Controller;
 
 namespace Assets.AudioGameLib.Menu.Controller
 {
