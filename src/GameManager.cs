@@ -79,10 +79,9 @@ public class GameManager : MonoBehaviour
             // Race position is 1 plus each undefeated enemy, plus one place each for reaching the
             // asteroid-hit limit, the wall-hit limit and an average time per round above
             // MaxTimePerPhase. Example: 3 enemies with 1 defeated and only the asteroid limit
-            // reached gives 3 - 1 + 1 + 1 = 4. While currentRound is -1 or 0 the time term divides
-            // by a non-positive number, so it never adds a place before the first round has been
-            // counted.
-            return (totalEnemies - defeatedEnemies + 1) + (hittedAsteroid >= difficulty.AsteroidToHitToLose ? 1 : 0) + (HittedWall >= difficulty.WallToHitToLose ? 1 : 0) + (raceTimer / currentRound > difficulty.MaxTimePerPhase ? 1 : 0); ;
+            // reached gives 3 - 1 + 1 + 1 = 4. The time term adds no place before the first round
+            // has been counted.
+            return (totalEnemies - defeatedEnemies + 1) + (hittedAsteroid >= difficulty.AsteroidToHitToLose ? 1 : 0) + (HittedWall >= difficulty.WallToHitToLose ? 1 : 0) + (currentRound > 0 && raceTimer / currentRound > difficulty.MaxTimePerPhase ? 1 : 0); ;
         }
     }
     void Awake()
@@ -557,8 +556,8 @@ public class GameManager : MonoBehaviour
             SFX.EmitAudioOnPosition(camera.transform.position, SFX.Feedback_RaceLose, 0.4f, true, false, true, SFXManager.SoundType.Voices);
 
         }
-        // The last item queued is "seconds". OnSpeakComplete_FinishGame waits for that word to be
-        // spoken before moving on, so the order of these lines matters.
+        // The last item queued is "second" or "seconds". OnSpeakComplete_FinishGame waits for that
+        // word to be spoken before moving on, so the order of these lines matters.
         Accesibility.AddText("" + FinalPosition, false, false, 0f, true);
         Accesibility.AddText("ui_yourTime", false, false, 0f, true);
         Accesibility.AddText("" + minutes, false, false, 0f, true);
@@ -588,15 +587,19 @@ public class GameManager : MonoBehaviour
         print("GAMEMANAGER " + localizationId);
         // Matches both the localization id and its translated text, because completion can come
         // from either the speech engine or SpeakManager.
-        if (localizationId == "seconds" || localizationId == LOC.Get("seconds"))
+        string lastWord = seconds == 1 ? "second" : "seconds";
+        if (localizationId == lastWord || localizationId == LOC.Get(lastWord))
         {
 
+            // Completion can arrive from both sources, so a pending call is replaced.
             if (SDH.Data.gameMode == GameMode.CHAMPIONSHIP)
             {
+                CancelInvoke("CheckEndGame");
                 Invoke("CheckEndGame", 1.7f);
             }
             else
             {
+                CancelInvoke("GoToMainMenu");
                 Invoke("GoToMainMenu", 1.7f);
             }
 
@@ -833,9 +836,8 @@ public class GameManager : MonoBehaviour
             this.gameState = previousGameState;
             SFX.EmitAudioOnPosition(camera.transform.position, SFX.UI_Confirm, 1f, true, false, true, SFXManager.SoundType.Master);
             LVLC.gameSnapshot.TransitionTo(0f);
-            // Resuming sets the time scale to 1 rather than to the SDH.Data.speed value set in
-            // Start.
-            Time.timeScale = 1;
+            // Resuming restores the game speed set in Start.
+            Time.timeScale = SDH.Data.speed;
             pauseMenu.SetActive(false);
 
         }

@@ -17,8 +17,8 @@ public class LorlevelIntro : MonoBehaviour
     }
 
     /// <summary>
-    /// Loading starts as soon as the object wakes. Activation is off, so the scene is not switched
-    /// in until allowSceneActivation is set true. Unity also holds back completed until then.
+    /// Loading starts as soon as the object wakes. Activation is off, so the scene is switched in
+    /// only after the wait. Unity also holds back completed until then.
     /// </summary>
     IEnumerator CloseScene()
     {
@@ -26,6 +26,7 @@ public class LorlevelIntro : MonoBehaviour
         asyncLoad.allowSceneActivation = false;
         asyncLoad.completed += AsyncLoad_completed;
         yield return new WaitForSeconds(seconds);
+        asyncLoad.allowSceneActivation = true;
     }
 
     private void AsyncLoad_completed(AsyncOperation obj)

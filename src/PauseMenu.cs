@@ -29,21 +29,22 @@ public class PauseMenu : MenuView
         CreateMenuModel();
         InitMenu();
 
-        Accesibility.AddText("ui_paused", true, true);
-
         // Called once by hand, so the first item is painted and spoken when the menu opens.
         Controller_OnItemChanged(null, new VelteNix.Menu.Controller.MenuItemEventArgs { Next = Controller.ActualItem });
+
+        // Forced to the front without clearing, so it is spoken before the item.
+        Accesibility.AddText("ui_paused", true);
     }
 
     void OnEnable()
     {
         // An existing controller is rewired; otherwise a new one is built, which also wires the
-        // events.
+        // events. On the first opening Start builds it, once the menu model exists.
         if (Controller != null)
         {
             WireEvents();
         }
-        else
+        else if (mainmenu != null)
         {
             InitMenu();
         }

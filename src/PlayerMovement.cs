@@ -82,10 +82,12 @@ public class PlayerMovement : MonoBehaviour
     void Start()
     {
         targetX = transform.position.x;
+        VelteNix.Controls.InputManagerBehaviour.Instance.CurrentInput.OnInputExit += MoveTouch;
     }
 
     private void OnDestroy()
     {
+        VelteNix.Controls.InputManagerBehaviour.Instance.CurrentInput.OnInputExit -= MoveTouch;
     }
 
     private void MoveTouch(object sender, VelteNix.Controls.Model.InputEventArgs e)

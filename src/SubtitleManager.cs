@@ -90,6 +90,14 @@ public class SubtitleManager : MonoBehaviour
         HideSubtitle(0.75f);
     }
     
+    /// <summary>
+    /// Invoke calls only methods without parameters.
+    /// </summary>
+    void HideSubtitle()
+    {
+        HideSubtitle(0.75f);
+    }
+
     public void HideSubtitle(float delay = 0.75f)
     {
         CancelInvoke("HideSubtitle");

@@ -79,7 +79,22 @@ namespace VelteNix.Controls
             if (Input.GetKeyDown(KeyCode.LeftControl)) _currentInput.InputEnter(InputPhase.TriggerMenu);
             if (Input.GetKey(KeyCode.LeftControl)) _currentInput.InputPressed(InputPhase.TriggerMenu);
             if (Input.GetKeyUp(KeyCode.LeftControl)) _currentInput.InputExit(InputPhase.TriggerMenu);
-           
+
+            // One finger: a swipe is the delta from where it began to where it ended.
+            if (Input.touchCount == 1)
+            {
+                Touch touch = Input.GetTouch(0);
+                if (touch.phase == TouchPhase.Began) firstTouchBeganPosition = touch.position;
+                if (touch.phase == TouchPhase.Ended)
+                {
+                    Vector2 delta = touch.position - firstTouchBeganPosition;
+                    if (delta.magnitude > minTouchDistanceDelta)
+                    {
+                        if (Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown) PortraitSwipeDetector(delta);
+                        else LandscapeSwipeDetector(delta, Screen.orientation == ScreenOrientation.LandscapeRight);
+                    }
+                }
+            }
         }
         /// <summary>
         /// Landscape swipes are rotated onto the arrow phases, and right picks the rotation.
