@@ -369,12 +369,14 @@ public class MenuSystem : MenuView
     void OnSpeakComplete_SoundGenerated(string localizationId)
     {
         print ("FINISHED " + localizationId);
-        if (localizationId == "tutorial2") SFX.PlayUI(SFX.Feedback_RaceWin);
-        else if (localizationId == "tutorial3") SFX.PlayUI(SFX.RandomLaneChange);
-       else if (localizationId == "tutorial4") SFX.PlayUI(SFX.Tutorial_321_go);
-        else if (localizationId == "tutorial5") SFX.PlayUI(SFX.Tutorial_Warning_lanes);
-       else if (localizationId == "tutorial6") SFX.PlayUI(SFX.GP_EnemyApproach);
-       else if (localizationId == "tutorial7") SFX.PlayUI(SFX.Tutorial_Lock);
+        // Speech reports the spoken text, so the translated line matches as well as its id.
+        Func<string, bool> Is = id => localizationId == id || localizationId == LOC.Get(id);
+        if (Is("tutorial2")) SFX.PlayUI(SFX.Feedback_RaceWin);
+        else if (Is("tutorial3")) SFX.PlayUI(SFX.RandomLaneChange);
+       else if (Is("tutorial4")) SFX.PlayUI(SFX.Tutorial_321_go);
+        else if (Is("tutorial5")) SFX.PlayUI(SFX.Tutorial_Warning_lanes);
+       else if (Is("tutorial6")) SFX.PlayUI(SFX.GP_EnemyApproach);
+       else if (Is("tutorial7")) SFX.PlayUI(SFX.Tutorial_Lock);
 
     }
 
