@@ -15,7 +15,8 @@ public sealed class Play
     readonly StringWriter output = new StringWriter();
     public readonly StringWriter Errors = new StringWriter();
     public readonly string DataPath;
-    int mark;
+    /// <summary>Where New reads from, and where Until looks from.</summary>
+    int mark, seek;
 
     public Play(string dataPath = null)
     {
@@ -27,11 +28,11 @@ public sealed class Play
 
     StringBuilder Buffer => output.GetStringBuilder();
 
-    /// <summary>What was printed since the last look.</summary>
+    /// <summary>What was printed since the last call.</summary>
     public string New()
     {
         string text = Buffer.ToString(mark, Buffer.Length - mark);
-        mark = Buffer.Length;
+        mark = seek = Buffer.Length;
         return text;
     }
 
@@ -42,15 +43,15 @@ public sealed class Play
         return this;
     }
 
-    /// <summary>Runs frames until the text is printed; the look then starts after it.</summary>
+    /// <summary>Runs frames until the text is printed; the next Until looks after it.</summary>
     public bool Until(string text, float seconds = 60)
     {
         for (int frame = 0; frame <= seconds * Engine.FrameRate; frame++)
         {
-            int found = Buffer.ToString(mark, Buffer.Length - mark).IndexOf(text);
+            int found = Buffer.ToString(seek, Buffer.Length - seek).IndexOf(text);
             if (found >= 0)
             {
-                mark += found + text.Length;
+                seek += found + text.Length;
                 return true;
             }
             Engine.Frame();
@@ -83,13 +84,13 @@ public sealed class Play
     /// </summary>
     public string Race()
     {
-        int start = mark;
+        int start = seek;
         Assert.True(Until("[sound] CountGo", 30));
         Engine.Press(KeyCode.UpArrow);
         for (int frame = 0; frame < 240 * Engine.FrameRate; frame++)
         {
             Engine.Frame();
-            string seen = Buffer.ToString(mark, Buffer.Length - mark);
+            string seen = Buffer.ToString(seek, Buffer.Length - seek);
             if (seen.Contains("[voice] Gara finita"))
                 break;
             Transform player = Find<Player>().transform;
@@ -110,6 +111,6 @@ public sealed class Play
         }
         Engine.Release(KeyCode.UpArrow);
         Assert.True(Until("[voice] secondi", 30));
-        return Buffer.ToString(start, mark - start);
+        return Buffer.ToString(start, seek - start);
     }
 }
