@@ -252,6 +252,7 @@ public class JobTests
         Assert.True(play.Until("[analytics] GameStart", 30));
         Keys(play, "Escape", "DownArrow", "Space");
         Assert.True(play.Until("[scene] MainMenu", 10));
+        Assert.Equal("", play.Errors.ToString());
     }
 
     [Fact]

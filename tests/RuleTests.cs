@@ -96,10 +96,11 @@ public class RuleTests
         play.Do("wait 1");
         GameManager gm = GameManager.Instance;
         Field(gm, "seconds", 1);
+        Field(gm, "totalEnemies", 0);
         gm.OnSpeakComplete_FinishGame("secondi");
+        Assert.False(play.Until("[voice] Prossima gara", 3));
         gm.OnSpeakComplete_FinishGame("secondo");
         gm.OnSpeakComplete_FinishGame("second");
-        Field(gm, "totalEnemies", 0);
         Assert.True(play.Until("[voice] Prossima gara", 3));
         Assert.True(play.Until("[scene] Gameplay", 5));
         Assert.Equal(1, SharedDataHandler.Instance.Data.currentLevel);
