@@ -52,7 +52,7 @@ namespace UnityEngine
 
         public static bool HasQuit { get; private set; }
 
-        static TextWriter DefaultLog() => Environment.GetEnvironmentVariable("ENGINE_LOG") == null ? TextWriter.Null : Console.Error;
+        static TextWriter DefaultLog() => string.IsNullOrEmpty(Environment.GetEnvironmentVariable("ENGINE_LOG")) ? TextWriter.Null : Console.Error;
 
         static string DefaultDataPath() => Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "save");
 
@@ -316,6 +316,7 @@ namespace UnityEngine
             try
             {
                 clone = Clone(source, map);
+                clone.name = source.name + "(Clone)";
                 foreach (Component c in map.Values.OfType<Component>().ToArray())
                     Remap(c, map);
                 if (parent != null)
@@ -335,7 +336,7 @@ namespace UnityEngine
 
         static GameObject Clone(GameObject source, Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(source.name + (source.asset || source.transform.parent is null ? "(Clone)" : ""))
+            var clone = new GameObject(source.name)
             {
                 tag = source.tag,
                 layer = source.layer,

@@ -79,7 +79,7 @@ namespace VelteNix.Controls
             if (Input.GetKeyDown(KeyCode.LeftControl)) _currentInput.InputEnter(InputPhase.TriggerMenu);
             if (Input.GetKey(KeyCode.LeftControl)) _currentInput.InputPressed(InputPhase.TriggerMenu);
             if (Input.GetKeyUp(KeyCode.LeftControl)) _currentInput.InputExit(InputPhase.TriggerMenu);
-
+           
             // One finger: a swipe is the delta from where it began to where it ended.
             if (Input.touchCount == 1)
             {
