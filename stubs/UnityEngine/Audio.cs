@@ -105,8 +105,6 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public static AudioMixerSnapshot active;
-
-        public void TransitionTo(float timeToReach) => active = this;
+        public void TransitionTo(float timeToReach) { }
     }
 }

@@ -10,13 +10,11 @@ namespace UnityEngine
         public static float time => (float)Engine.time;
         public static float unscaledTime => (float)Engine.unscaledTime;
         public static float timeSinceLevelLoad => (float)Engine.levelTime;
-        public static int frameCount => (int)Engine.frame;
         public static float timeScale { get => Engine.timeScale; set => Engine.timeScale = value; }
     }
 
     public enum KeyCode
     {
-        None,
         Space,
         UpArrow,
         DownArrow,
@@ -32,7 +30,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -60,7 +57,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => Engine.touch.Value;
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
     public static class Screen
     {

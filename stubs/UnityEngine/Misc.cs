@@ -56,8 +56,6 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
 
-        public void Stop() => isPlaying = false;
-
         public MainModule main => new MainModule(this);
 
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);

@@ -239,10 +239,6 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, r => r.name == methodName);
 
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, r => r == routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, r => true);
-
         public static void print(object message) => Debug.Log(message);
     }
 

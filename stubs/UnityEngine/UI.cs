@@ -23,10 +23,7 @@ namespace UnityEngine.UI
         public float fillAmount = 1;
     }
 
-    public class Toggle : Behaviour
-    {
-        public bool isOn;
-    }
+    public class Toggle : Behaviour { }
 }
 
 namespace UnityEngine
@@ -99,15 +96,10 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     public static class Analytics
     {
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
-        {
-            Engine.Out.WriteLine("[analytics] " + string.Join(" ", new[] { customEventName }.Concat(eventData.Select(p => p.Key + "=" + p.Value))));
-            return AnalyticsResult.Ok;
-        }
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
+            => Engine.Out.WriteLine("[analytics] " + string.Join(" ", new[] { customEventName }.Concat(eventData.Select(p => p.Key + "=" + p.Value))));
     }
 }
 
