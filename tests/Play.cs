@@ -21,6 +21,9 @@ public sealed class Play
     public Play(string dataPath = null)
     {
         DataPath = dataPath ?? Directory.CreateTempSubdirectory("race-").FullName;
+        // What the previous run prints while it is torn down is not this run's.
+        Engine.Out = Engine.Error = TextWriter.Null;
+        Engine.Reset();
         Engine.Out = output;
         Engine.Error = Errors;
         Example.Program.Start(DataPath);
