@@ -116,6 +116,10 @@ public class iTween : MonoBehaviour
                 from = transform.position;
                 to = Axes(Vector3.zero, true);
                 break;
+            case "value":
+                from.x = Number(args, "from", 0);
+                to.x = Number(args, "to", 0);
+                break;
         }
     }
 
@@ -166,7 +170,7 @@ public class iTween : MonoBehaviour
                 transform.localScale = Vector3.Lerp(from, to, e);
                 break;
             case "value":
-                value = Number(args, "from", 0) + (Number(args, "to", 0) - Number(args, "from", 0)) * e;
+                value = from.x + (to.x - from.x) * e;
                 break;
             case "shake":
                 // Ends where it began.
