@@ -9,12 +9,6 @@ public class ComponentTests
 {
     static Play Host() => new Play().ToMainMenu();
 
-    static T Set<T>(T target, string field, object value)
-    {
-        typeof(T).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-        return target;
-    }
-
     static GameObject Labelled(string name, string text)
     {
         var go = new GameObject(name);
@@ -28,7 +22,8 @@ public class ComponentTests
     public void SpeakTextSpeaksItsText()
     {
         var play = Host();
-        var speaker = Set(new GameObject("Speaker").AddComponent<SpeakText>(), "text", "menu_esci");
+        var speaker = new GameObject("Speaker").AddComponent<SpeakText>();
+        Play.Field(speaker, "text", "menu_esci");
         speaker.Speak(true);
         Assert.True(play.Until("[voice] Esci", 1));
     }
@@ -94,10 +89,10 @@ public class ComponentTests
         var bullet = Engine.MarkAsset(new GameObject("Bullet"));
         bullet.AddComponent<Bullet>();
         var weapon = new GameObject("Weapon").AddComponent<Weapon>();
-        Set(weapon, "audioSource", weapon.gameObject.AddComponent<AudioSource>());
-        Set(weapon, "weaponSound", AudioClip.Create("Shot", 4410, 1, 44100, false));
-        Set(weapon, "bulletPrefab", bullet);
-        Set(weapon, "muzzlePosition", weapon.transform);
+        Play.Field(weapon, "audioSource", weapon.gameObject.AddComponent<AudioSource>());
+        Play.Field(weapon, "weaponSound", AudioClip.Create("Shot", 4410, 1, 44100, false));
+        Play.Field(weapon, "bulletPrefab", bullet);
+        Play.Field(weapon, "muzzlePosition", weapon.transform);
         int Bullets() => Engine.FindAll<Bullet>().Count();
         weapon.Fire();
         weapon.Fire();

@@ -8,29 +8,6 @@ using Xunit;
 /// <summary>One short test a job of ../shared/JOBS.md, through the example's scenes.</summary>
 public class JobTests
 {
-    /// <summary>Each key is pressed, then half a second passes, as a player listens.</summary>
-    static Play Keys(Play play, params string[] keys)
-    {
-        foreach (string key in keys)
-            play.Do("press " + key, "wait 0.5");
-        return play;
-    }
-
-    /// <summary>New game, then Championship (or Battle and its first level), then a ship.</summary>
-    static void ToRace(Play play, bool battle = false, string ship = null)
-    {
-        Keys(play, "Space");
-        if (battle)
-            Keys(play, "DownArrow", "Space");
-        Keys(play, "Space");
-        Assert.True(play.Until("[scene] SpaceshipSelection", 10));
-        play.Do("wait 1");
-        if (ship != null)
-            Keys(play, ship);
-        play.Do("press Space");
-        Assert.True(play.Until("[scene] Gameplay", 20));
-    }
-
     [Fact]
     public void SplashAndLoreIntro()
     {
@@ -46,28 +23,28 @@ public class JobTests
     public void MainMenuByVoiceAndOnScreen()
     {
         var play = new Play().ToMainMenu();
-        Assert.Contains("[voice] Riconoscimenti", Keys(play, "DownArrow").New());
+        Assert.Contains("[voice] Riconoscimenti", play.Keys("DownArrow").New());
         string ring = play.Screen();
         Assert.Contains("[screen] Selected: Riconoscimenti", ring);
         Assert.Contains("[screen] Left 2: Nuova partita", ring);
         Assert.Contains("[screen] Right 2: Opzioni", ring);
 
-        Keys(play, "UpArrow", "Return");
+        play.Keys("UpArrow", "Return");
         Assert.Contains("[voice] Campionato", play.New());
         string sides = play.Screen();
         Assert.Contains("[screen] Right 1: Tutorial", sides);
         Assert.Contains("[screen] Right 2: Sfida", sides);
         Assert.DoesNotContain("Left", sides);
 
-        Assert.Contains("[voice] Sfida", Keys(play, "Tab").New());
-        Assert.Contains("[voice] Nuova partita", Keys(play, "Escape").New());
+        Assert.Contains("[voice] Sfida", play.Keys("Tab").New());
+        Assert.Contains("[voice] Nuova partita", play.Keys("Escape").New());
     }
 
     [Fact]
     public void Championship()
     {
         var play = new Play().ToMainMenu();
-        ToRace(play);
+        play.ToRace();
         Assert.Contains("La tua posizione\n[voice] 1\n", play.Race());
         Assert.True(play.Until("[scene] Gameplay", 20));
         Assert.Equal(1, SharedDataHandler.Instance.Data.currentLevel);
@@ -80,11 +57,11 @@ public class JobTests
     public void Battle()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "Space", "DownArrow", "Space");
+        play.Keys("Space", "DownArrow", "Space");
         string levels = play.Screen();
         Assert.Contains("[screen] Selected: 1 - Anello di Saturno", levels);
         Assert.DoesNotContain("Nebulosa", levels);
-        Keys(play, "Space");
+        play.Keys("Space");
         Assert.True(play.Until("[scene] SpaceshipSelection", 10));
         play.Do("wait 1", "press Space");
         Assert.True(play.Until("[scene] Gameplay", 20));
@@ -97,7 +74,7 @@ public class JobTests
     public void Tutorial()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "Space", "UpArrow", "Space");
+        play.Keys("Space", "UpArrow", "Space");
         Assert.True(play.Until("[voice] Fine del tutorial", 80));
         string all = play.New();
         string[] lines = all.Substring(all.IndexOf("[voice] Benvenuto nel tutorial.")).Split('\n');
@@ -115,14 +92,14 @@ public class JobTests
     public void Continue()
     {
         var play = new Play().ToMainMenu();
-        ToRace(play, ship: "DownArrow");
+        play.ToRace(ship: "DownArrow");
         play.Race();
         Assert.True(play.Until("[scene] Gameplay", 20));
         Engine.Quit();
 
         play = new Play(play.DataPath).ToMainMenu();
-        Assert.Contains("[voice] Continua", Keys(play, "DownArrow").New());
-        Keys(play, "Space");
+        Assert.Contains("[voice] Continua", play.Keys("DownArrow").New());
+        play.Keys("Space");
         Assert.True(play.Until("[scene] Gameplay", 10));
         Assert.True(play.Until("[voice] Nebulosa del Granchio", 5));
         Assert.Equal("Model ship_2(Clone)", Play.Find<Player>().graphicsTransform.GetChild(0).name);
@@ -132,11 +109,11 @@ public class JobTests
     public void Credits()
     {
         var play = new Play().ToMainMenu();
-        Assert.Contains("[voice] Riconoscimenti. Un gioco", Keys(play, "DownArrow", "Space").New());
+        Assert.Contains("[voice] Riconoscimenti. Un gioco", play.Keys("DownArrow", "Space").New());
         string credits = play.Screen();
         Assert.Contains("[screen] CreditsText: Un gioco di corse spaziali accessibile.", credits);
         Assert.DoesNotContain("Selected", credits);
-        string moved = Keys(play, "DownArrow").Screen();
+        string moved = play.Keys("DownArrow").Screen();
         Assert.DoesNotContain("CreditsText", moved);
         Assert.Contains("[screen] Selected: Opzioni", moved);
     }
@@ -145,25 +122,25 @@ public class JobTests
     public void Options()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "DownArrow", "DownArrow", "Space");
-        Keys(play, "Space", "DownArrow", "DownArrow", "DownArrow", "Space");
-        Keys(play, "DownArrow", "Space", "DownArrow", "Space");
-        Keys(play, "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "Space");
-        Keys(play, "DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "Space");
+        play.Keys("DownArrow", "DownArrow", "Space");
+        play.Keys("Space", "DownArrow", "DownArrow", "DownArrow", "Space");
+        play.Keys("DownArrow", "Space", "DownArrow", "Space");
+        play.Keys("DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "Space");
+        play.Keys("DownArrow", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Space", "Space");
         var text = Play.Named("Selected").GetComponent<Text>();
         Assert.Same(AccesibilityManager.Instance.dysFontAsset, text.font);
         Assert.Same(AccesibilityManager.Instance.postProcessProfileHighContrast, AccesibilityManager.Instance.postProcessVolume.profile);
-        Keys(play, "DownArrow", "DownArrow", "DownArrow", "Space", "DownArrow", "Space");
+        play.Keys("DownArrow", "DownArrow", "DownArrow", "Space", "DownArrow", "Space");
         Assert.DoesNotContain("Subtitle", play.Do("wait 1").Screen());
-        Keys(play, "DownArrow", "DownArrow", "Space", "DownArrow", "Space").New();
-        Assert.DoesNotContain("[voice]", Keys(play, "DownArrow", "DownArrow").New());
+        play.Keys("DownArrow", "DownArrow", "Space", "DownArrow", "Space").New();
+        Assert.DoesNotContain("[voice]", play.Keys("DownArrow", "DownArrow").New());
 
         string saved = File.ReadAllText(Path.Combine(play.DataPath, "PlayerPrefs.json"));
         foreach (string field in new[] { "dificulty\\\":3", "speed\\\":0.7", "VoiceOver\\\":false", "TextOnScreen\\\":false", "dyslexicMode\\\":true", "HighContrast\\\":true" })
             Assert.Contains(field, saved);
 
-        Keys(play, "Escape");
-        ToRace(play);
+        play.Keys("Escape");
+        play.ToRace();
         Assert.Equal("Hard", GameManager.Instance.difficulty.name);
         Assert.True(play.Until("[analytics] GameStart", 30));
         Assert.Equal(0.7f, Time.timeScale);
@@ -177,14 +154,14 @@ public class JobTests
     public void BlindDeafAndDyslexicModes()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "UpArrow", "UpArrow", "UpArrow", "UpArrow", "Space", "Space");
+        play.Keys("UpArrow", "UpArrow", "UpArrow", "UpArrow", "Space", "Space");
         Assert.Equal(0, Camera.main.cullingMask);
         Assert.True(SharedDataHandler.Instance.Data.VoiceOver);
-        Keys(play, "UpArrow", "UpArrow", "UpArrow", "Space", "Space");
+        play.Keys("UpArrow", "UpArrow", "UpArrow", "Space", "Space");
         Assert.Equal(-1, Camera.main.cullingMask);
         Assert.Equal(0f, AudioListener.volume);
         Assert.True(SharedDataHandler.Instance.Data.TextOnScreen);
-        Keys(play, "UpArrow", "UpArrow", "Space", "Space");
+        play.Keys("UpArrow", "UpArrow", "Space", "Space");
         Assert.Same(AccesibilityManager.Instance.dysFontAsset, Play.Named("Selected").GetComponent<Text>().font);
         Engine.Quit();
 
@@ -199,7 +176,7 @@ public class JobTests
     public void Exit()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "UpArrow", "Space");
+        play.Keys("UpArrow", "Space");
         Assert.True(Engine.HasQuit);
         Assert.Contains("SpaceStorm_SavedGame", File.ReadAllText(Path.Combine(play.DataPath, "PlayerPrefs.json")));
     }
@@ -208,14 +185,14 @@ public class JobTests
     public void ShipSelection()
     {
         var play = new Play().ToMainMenu();
-        Keys(play, "Space", "Space");
+        play.Keys("Space", "Space");
         Assert.True(play.Until("[scene] SpaceshipSelection", 10));
         play.Do("wait 8");
         Assert.Contains("[voice] Cometa\n[voice] Velocità massima\n[voice] 80%\n[voice] Accelerazione\n[voice] 50%\n[voice] Manovrabilità\n[voice] 50%",
-            Keys(play, "DownArrow").Do("wait 8").New());
+            play.Keys("DownArrow").Do("wait 8").New());
         Assert.Equal(0.8f, Play.Named("MaxSpeed Bar").GetComponent<Image>().fillAmount, 3);
         Assert.Equal("Model ship_2(Clone)", Play.Named("ShipSpawn").transform.GetChild(0).name);
-        Keys(play, "DownArrow", "DownArrow", "Space");
+        play.Keys("DownArrow", "DownArrow", "Space");
         Assert.True(play.Until("[scene] MainMenu", 10));
     }
 
@@ -223,7 +200,7 @@ public class JobTests
     public void RaceWithoutSteering()
     {
         var play = new Play().ToMainMenu();
-        ToRace(play);
+        play.ToRace();
         Assert.True(play.Until("[sound] Count", 15));
         play.Do("hold UpArrow 30", "press DownArrow");
         Assert.True(play.Until("[voice] secondi", 90));
@@ -240,17 +217,17 @@ public class JobTests
     public void PauseMenu()
     {
         var play = new Play().ToMainMenu();
-        ToRace(play);
+        play.ToRace();
         Assert.True(play.Until("[analytics] GameStart", 30));
         Assert.Contains("[voice] Gioco in pausa\n[voice] Riprendi", play.Do("press Escape", "wait 3").New());
-        Keys(play, "DownArrow", "UpArrow", "Space");
+        play.Keys("DownArrow", "UpArrow", "Space");
         Assert.Equal(GameManager.GameState.Playing, GameManager.Instance.gameState);
-        Keys(play, "LeftControl");
+        play.Keys("LeftControl");
         Assert.Contains("[screen] PauseSelected: Riprendi", play.Screen());
-        Keys(play, "UpArrow", "Space");
+        play.Keys("UpArrow", "Space");
         Assert.True(play.Until("[scene] Gameplay", 10));
         Assert.True(play.Until("[analytics] GameStart", 30));
-        Keys(play, "Escape", "DownArrow", "Space");
+        play.Keys("Escape", "DownArrow", "Space");
         Assert.True(play.Until("[scene] MainMenu", 10));
         Assert.Equal("", play.Errors.ToString());
     }
@@ -264,7 +241,7 @@ public class JobTests
         SharedDataHandler.Instance.Data.selectedSpaceship = ships[2];
         SharedDataHandler.Instance.SaveGame();
         play = new Play(play.DataPath).ToMainMenu();
-        Keys(play, "DownArrow", "Space");
+        play.Keys("DownArrow", "Space");
         play.Race();
         Assert.True(play.Until("[scene] EndingScene", 20));
         play.Do("wait 1");
@@ -283,7 +260,7 @@ public class JobTests
         Assert.Contains("[voice] Opzioni", play.Do("orientation LandscapeLeft", "swipe 300 0", "wait 0.5").New());
         Assert.DoesNotContain("[voice]", play.Do("swipe 100 0", "wait 0.5").New());
         play.Do("orientation Portrait", "swipe 0 300", "wait 0.5", "swipe 0 300", "wait 0.5");
-        ToRace(play);
+        play.ToRace();
         Assert.True(play.Until("[analytics] GameStart", 30));
         play.Do("swipe -300 0", "wait 1");
         Assert.Equal(-1f, Play.Find<Player>().transform.position.x, 2);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,31 @@ public sealed class Play
         New();
         return this;
     }
+
+    /// <summary>Each key is pressed, then half a second passes, as a player listens.</summary>
+    public Play Keys(params string[] keys)
+    {
+        foreach (string key in keys)
+            Do("press " + key, "wait 0.5");
+        return this;
+    }
+
+    /// <summary>New game, then Championship, then a ship (the first, or the one the keys reach).</summary>
+    public Play ToRace(string ship = null)
+    {
+        Keys("Space", "Space");
+        Assert.True(Until("[scene] SpaceshipSelection", 10));
+        Do("wait 1");
+        if (ship != null)
+            Keys(ship);
+        Do("press Space");
+        Assert.True(Until("[scene] Gameplay", 20));
+        return this;
+    }
+
+    /// <summary>Sets a field of any visibility, as the inspector does.</summary>
+    public static void Field(object target, string name, object value)
+        => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     public string Screen()
     {

@@ -8,18 +8,7 @@ using Xunit;
 /// <summary>The rules, branches and error paths the jobs rest on.</summary>
 public class RuleTests
 {
-    static void Field(object target, string name, object value)
-        => target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-
-    static Play ToRace()
-    {
-        var play = new Play().ToMainMenu();
-        play.Do("press Space", "wait 0.5", "press Space");
-        Assert.True(play.Until("[scene] SpaceshipSelection", 10));
-        play.Do("wait 1", "press Space");
-        Assert.True(play.Until("[scene] Gameplay", 20));
-        return play;
-    }
+    static Play ToRace() => new Play().ToMainMenu().ToRace();
 
     [Fact]
     public void SpeechQueueForcesClearsDelaysAndDropsEmptyText()
@@ -50,12 +39,12 @@ public class RuleTests
         play.Do("wait 1");
         GameManager gm = GameManager.Instance;
         Assert.Equal(2f, gm.FinalPosition);
-        Field(gm, "currentRound", 0);
-        Field(gm, "raceTimer", 30f);
+        Play.Field(gm, "currentRound", 0);
+        Play.Field(gm, "raceTimer", 30f);
         Assert.Equal(2f, gm.FinalPosition);
-        Field(gm, "currentRound", 1);
+        Play.Field(gm, "currentRound", 1);
         Assert.Equal(3f, gm.FinalPosition);
-        Field(gm, "raceTimer", 0f);
+        Play.Field(gm, "raceTimer", 0f);
         gm.HittedWall = 5;
         gm.Damage(1);
         gm.Damage(1);
@@ -95,8 +84,8 @@ public class RuleTests
         var play = ToRace();
         play.Do("wait 1");
         GameManager gm = GameManager.Instance;
-        Field(gm, "seconds", 1);
-        Field(gm, "totalEnemies", 0);
+        Play.Field(gm, "seconds", 1);
+        Play.Field(gm, "totalEnemies", 0);
         gm.OnSpeakComplete_FinishGame("secondi");
         Assert.False(play.Until("[voice] Prossima gara", 3));
         gm.OnSpeakComplete_FinishGame("secondo");
