@@ -19,7 +19,7 @@ public class AnalyticsLib : MonoBehaviour
         Analytics.CustomEvent("GameEnd", GetGameStatsDictionary());
     }
 
-    private static Dictionary<string, System.Object> GetGameStatsDictionary()
+    private static Dictionary<string, System.Object> GetGameTypeDictionary()
     {
         var dict = new Dictionary<string, System.Object>();
 
@@ -30,7 +30,7 @@ public class AnalyticsLib : MonoBehaviour
         return dict;
     }
 
-    private static Dictionary<string, System.Object> GetGameTypeDictionary()
+    private static Dictionary<string, System.Object> GetGameStatsDictionary()
     {
         var dict = new Dictionary<string, System.Object>();
 

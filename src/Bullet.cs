@@ -55,9 +55,9 @@ public class Bullet : MonoBehaviour
                 hitInfo.transform.gameObject.SendMessage("Explode");
 
 
-                // Destroy takes effect at frame end, so the remaining sub-steps of this frame
-                // still run.
+                // The bullet stops at its first hit; Destroy takes effect only at frame end.
                 DestroyGO();
+                break;
             }
 
             currentPosition = newPosition;

@@ -62,9 +62,9 @@ public class DelayedSpeakVoices : MonoBehaviour
 	private string getVariableId(string varString)
 	{
 		varString = varString.Replace("%", "");
-		// Only LeagueName is resolved, and only when non-empty. Any other placeholder is spoken as
-		// the bare word without percent signs.
-		if (varString == "LeagueName" && SDH.Data.league.displayName != "")
+		// Only LeagueName is resolved, and only when a league is set and its name non-empty. Any
+		// other placeholder is spoken as the bare word without percent signs.
+		if (varString == "LeagueName" && SDH.Data.league && SDH.Data.league.displayName != "")
 		{
 			return SDH.Data.league.displayName;
 		}

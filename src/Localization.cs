@@ -40,7 +40,7 @@ public class Localization : MonoBehaviour
     public string Get (string localizationID) {
         JSONNode node = jsonData[localizationID][LanguageHelper.Get2LetterISOCodeFromSystemLanguage(language, true)]["text"];
 
-        node = string.IsNullOrEmpty(node) ? jsonData[localizationID][LanguageHelper.Get2LetterISOCodeFromSystemLanguage(fallbackLanguage, true)] : node;
+        node = string.IsNullOrEmpty(node) ? jsonData[localizationID][LanguageHelper.Get2LetterISOCodeFromSystemLanguage(fallbackLanguage, true)]["text"] : node;
 
         if (node)
             return (string)node;

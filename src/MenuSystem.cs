@@ -249,15 +249,15 @@ public class MenuSystem : MenuView
         var blindPeopleSubMenu = new MenuNode() { Name = "Blind people submenu" };
         // Blind mode also forces voice-over on and clears deaf mode. The two modes are never left
         // enabled together by these entries.
-        blindPeopleSubMenu.AddItem("menu_generic_enable", null, () => { SDH.Data.VoiceOver = true; SDH.Data.BlindMode = true; SDH.Data.DeafMode = false; Restart(); }, true);
-        blindPeopleSubMenu.AddItem("menu_generic_disable", null, () => { SDH.Data.BlindMode = false; SDH.Data.DeafMode = false; Restart();}, true);
+        blindPeopleSubMenu.AddItem("menu_generic_enable", null, () => { SDH.Data.VoiceOver = true; SDH.Data.BlindMode = true; SDH.Data.DeafMode = false; Restart(); SDH.SaveGame(); }, true);
+        blindPeopleSubMenu.AddItem("menu_generic_disable", null, () => { SDH.Data.BlindMode = false; SDH.Data.DeafMode = false; Restart(); SDH.SaveGame(); }, true);
         mainmenu.AddItem("menu_blindPeople", blindPeopleSubMenu, null);
 
         var deafPeopleSubMenu = new MenuNode() { Name = "Deaf people submenu" };
         // Deaf mode forces on-screen text on and clears blind mode. Disabling it turns on-screen
         // text off and clears the accessibility output.
-        deafPeopleSubMenu.AddItem("menu_generic_enable", null, () => { SDH.Data.DeafMode = true; SDH.Data.BlindMode = false; SDH.Data.TextOnScreen = true; Restart(); }, true);
-        deafPeopleSubMenu.AddItem("menu_generic_disable", null, () => { SDH.Data.DeafMode = false; SDH.Data.BlindMode = false; SDH.Data.TextOnScreen = false; ACM.ClearAll(); Restart(); }, true);
+        deafPeopleSubMenu.AddItem("menu_generic_enable", null, () => { SDH.Data.DeafMode = true; SDH.Data.BlindMode = false; SDH.Data.TextOnScreen = true; Restart(); SDH.SaveGame(); }, true);
+        deafPeopleSubMenu.AddItem("menu_generic_disable", null, () => { SDH.Data.DeafMode = false; SDH.Data.BlindMode = false; SDH.Data.TextOnScreen = false; ACM.ClearAll(); Restart(); SDH.SaveGame(); }, true);
         mainmenu.AddItem("menu_deafpeople", deafPeopleSubMenu, null);
 
         var dislexicSubmenu = new MenuNode() { Name = "Dislexic people submenu" };

@@ -170,7 +170,8 @@ public class Player : MonoBehaviour
 
             if (Input.GetAxisRaw("Vertical") < 0)
             {
-                Slowdown(2);
+                // 2% a frame at the 60 fps target, whatever the frame rate.
+                Slowdown(120 * Time.deltaTime);
             }
         }
 
@@ -329,6 +330,7 @@ public class Player : MonoBehaviour
         canShoot = false;
         // Stops the alarm or lock loop on the shared source before the cancel cue plays.
         audioSource.Stop();
+        alarmOn = false;
         audioSource.PlayOneShot(cancelLockingSound, 0.7f);
 
         StopCoroutine("LockEnemy");
@@ -394,6 +396,7 @@ public class Player : MonoBehaviour
         
         print("Enemy Locked");
         audioSource.clip = lockingLoopSound;
+        alarmOn = false;
         audioSource.volume = 0.5f;
         audioSource.Play();
         // Arming here is the only place canShoot becomes true, so firing needs a finished lock.

@@ -277,6 +277,8 @@ public class SFXManager : MonoBehaviour
             audioSource.minDistance = 500;
             audioSource.maxDistance = 501;
         }
+        else
+            audioSource.spatialBlend = 1f;
         
         // Groups are matched by the enum name, for example SoundType.UI to "UI", and the first
         // match is taken. With no match the group is null and the source plays without a mixer

@@ -204,10 +204,10 @@ public class SharedDataHandler : MonoBehaviour
         else
         {
             Destroy(this);
+            return;
         }
 
-        // Every instance loads, including one being destroyed, which resets Data and raises
-        // OnLoadCompleted again.
+        // Only the kept instance loads, so a later duplicate does not reapply the saved modes.
         LoadGame();
     }
 

@@ -39,7 +39,8 @@ public class TranslateText : MonoBehaviour
             textString = tmpText.text;
         }
 
-        if (translate)
+        // Only a TextMeshPro text gives the key and takes the translation.
+        if (translate && tmpText != null)
         {
             Translate();
         }

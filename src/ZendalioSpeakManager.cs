@@ -87,6 +87,8 @@ public class SpeakManager : MonoBehaviour
             if (SharedDataHandler.Instance.Data.VoiceOver)
                 globalAudioSource.PlayOneShot(audioFile);
             yield return new WaitForSeconds(audioFile.length);
+            // Stop ended this line while it played, so it raises no completion.
+            if (!speaking) yield break;
             FinishSpeaking(localizationId);
         }
 

@@ -2,6 +2,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Job 17: components a scene can hold, each in a short host beside the game's managers.</summary>
@@ -53,8 +54,22 @@ public class ComponentTests
         var label = title.GetComponentInChildren<TMP_Text>();
         Assert.Equal("Opzioni", label.text);
         Assert.Same(AccesibilityManager.Instance.standardFontAsset, label.font);
+        var legacy = new GameObject("Legacy").AddComponent<Text>();
+        legacy.gameObject.AddComponent<TranslateText>();
+        play.Do("wait 0.1");
         SharedDataHandler.Instance.Data.DyslexicMode = true;
         Assert.Same(AccesibilityManager.Instance.dyslexicFontAsset, label.font);
+        Assert.Same(AccesibilityManager.Instance.dysFontAsset, legacy.font);
+    }
+
+    [Fact]
+    public void DelayedSpeakVoicesSpeaksEveryLineWithoutALeague()
+    {
+        var play = Host();
+        SharedDataHandler.Instance.Data.league = null;
+        var voices = new GameObject("Voices").AddComponent<DelayedSpeakVoices>();
+        voices.speakArray = new[] { new SpeakInfo { localizationID = new[] { "lore_intro1" } }, new SpeakInfo { localizationID = new[] { "menu_esci" }, wait = 1 } };
+        Assert.True(play.Until("[voice] Esci", 20));
     }
 
     [Fact]

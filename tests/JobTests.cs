@@ -156,11 +156,13 @@ public class JobTests
         var play = new Play().ToMainMenu();
         play.Keys("UpArrow", "UpArrow", "UpArrow", "UpArrow", "Space", "Space");
         Assert.Equal(0, Camera.main.cullingMask);
+        Assert.Contains("\"blindMode\":true", PlayerPrefs.GetString("SpaceStorm_SavedGame"));
         Assert.True(SharedDataHandler.Instance.Data.VoiceOver);
         play.Keys("UpArrow", "UpArrow", "UpArrow", "Space", "Space");
         Assert.Equal(-1, Camera.main.cullingMask);
         Assert.Equal(0f, AudioListener.volume);
         Assert.True(SharedDataHandler.Instance.Data.TextOnScreen);
+        Assert.Contains("\"deafMode\":true", PlayerPrefs.GetString("SpaceStorm_SavedGame"));
         play.Keys("UpArrow", "UpArrow", "Space", "Space");
         Assert.Same(AccesibilityManager.Instance.dysFontAsset, Play.Named("Selected").GetComponent<Text>().font);
         Engine.Quit();
@@ -205,8 +207,8 @@ public class JobTests
         play.Do("hold UpArrow 30", "press DownArrow");
         Assert.True(play.Until("[voice] secondi", 90));
         string race = play.New();
-        foreach (string line in new[] { "[voice] Partenza lenta", "[analytics] GameStart", "[voice] Asteroide in arrivo", "[voice] Curva a sinistra",
-            "[sound] Hit", "[voice] Nemico in arrivo", "[voice] Il nemico ti ha superato", "[analytics] GameEnd", "[voice] La tua posizione\n[voice] 2" })
+        foreach (string line in new[] { "[voice] Partenza lenta", "[analytics] GameStart BlindMode=False", "[voice] Asteroide in arrivo", "[voice] Curva a sinistra",
+            "[sound] Hit", "[voice] Nemico in arrivo", "[voice] Il nemico ti ha superato", "[analytics] GameEnd SecondsFromGameStart=", "[voice] La tua posizione\n[voice] 2" })
             Assert.Contains(line, race);
         Assert.StartsWith("00:", Play.Named("Time").GetComponent<TMP_Text>().text);
         Assert.True(play.Until("[scene] Gameplay", 10));

@@ -97,11 +97,49 @@ public class RuleTests
     }
 
     [Fact]
+    public void PositionedSoundsAreThreeDimensionalAndTheAlarmSurvivesALock()
+    {
+        var play = ToRace();
+        play.Do("wait 1");
+        SFXManager.Instance.EmitAudioOnPosition(new Vector3(3, 0, 0), SFXManager.Instance.GP_Asteroid);
+        Assert.Equal(1f, Play.Named("AUDIO_GP_Asteroid").GetComponent<AudioSource>().spatialBlend);
+
+        Player player = Play.Find<Player>();
+        var alarm = player.GetComponent<AudioSource>();
+        Vector3 Ahead(float z) => player.transform.position + new Vector3(0, 0, z);
+        Vector3 aside = new Vector3(50, 0, 0);
+        var enemyPrefab = (GameObject)typeof(GameManager).GetField("enemyPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameManager.Instance);
+        GameObject enemy = Object.Instantiate(enemyPrefab);
+        enemy.transform.position = Ahead(10);
+        // On the player's layer, so the shot passes the rock.
+        var rock = new GameObject("Rock") { tag = "Obstacle", layer = player.gameObject.layer };
+        rock.AddComponent<SphereCollider>();
+        rock.transform.position = aside;
+        play.Do("wait 0.5");
+        rock.transform.position = Ahead(5);
+        play.Do("wait 1.5");
+        Assert.True(alarm.isPlaying);
+        Assert.Equal("Alarm", alarm.clip.name);
+
+        rock.transform.position = aside;
+        play.Do("wait 4");
+        Assert.Equal("Locking_Loop", alarm.clip.name);
+        // The shot takes the enemy off the ray before the next physics step; the rock is behind it.
+        rock.transform.position = Ahead(14);
+        player.Shoot();
+        enemy.transform.position = -aside;
+        play.Do("wait 0.5");
+        Assert.Equal("Alarm", alarm.clip.name);
+    }
+
+    [Fact]
     public void LocalizationAndLanguageCodes()
     {
         new Play().ToMainMenu();
         Assert.Equal("Esci", Localization.Instance.Get("menu_esci"));
         Assert.Equal("no_such_id", Localization.Instance.Get("no_such_id"));
+        Localization.Instance.language = SystemLanguage.English;
+        Assert.Equal("Esci", Localization.Instance.Get("menu_esci"));
         Assert.Equal("it", LanguageHelper.Get2LetterISOCodeFromSystemLanguage(SystemLanguage.Italian, true));
         Assert.Equal("IW", LanguageHelper.Get2LetterISOCodeFromSystemLanguage(SystemLanguage.Hebrew));
         Assert.Equal("EN", LanguageHelper.Get2LetterISOCodeFromSystemLanguage(SystemLanguage.Hungarian));
@@ -121,6 +159,10 @@ public class RuleTests
         Assert.True(AccesibilityManager.Instance.blindMode);
         Assert.Equal(0, Camera.main.cullingMask);
         Assert.Equal(first.GetInstanceID(), SharedDataHandler.Instance.Data.league.GetInstanceID());
+
+        SharedDataHandler.Instance.Data.BlindMode = false;
+        new GameObject("Second").AddComponent<SharedDataHandler>();
+        Assert.False(AccesibilityManager.Instance.blindMode);
     }
 
     [Fact]
