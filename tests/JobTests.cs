@@ -281,5 +281,11 @@ public class JobTests
         Assert.Equal(1f, subtitle.alpha);
         play.Do("wait 3");
         Assert.Equal(0f, subtitle.alpha);
+
+        SubtitleManager.Instance.ShowSubtitle("GO!", 0.9f);
+        play.Do("wait 0.5");
+        Assert.Equal(1f, subtitle.alpha);
+        play.Do("wait 1.5");
+        Assert.Equal(0f, subtitle.alpha);
     }
 }
