@@ -43,7 +43,7 @@ public class Localization : MonoBehaviour
         node = string.IsNullOrEmpty(node) ? jsonData[localizationID][LanguageHelper.Get2LetterISOCodeFromSystemLanguage(fallbackLanguage, true)]["text"] : node;
 
         if (node)
-            return (string)node;
+            return node;
         else
             return localizationID;
          

@@ -28,56 +28,56 @@ public class SharedData
     {
         get
         {
-            return SFXManager.Instance as SFXManager;
+            return SFXManager.Instance;
         }
     }
     protected AccesibilityManager ACM
     {
         get
         {
-            return AccesibilityManager.Instance as AccesibilityManager;
+            return AccesibilityManager.Instance;
         }
     }
     protected SharedDataHandler SDH
     {
         get
         {
-            return SharedDataHandler.Instance as SharedDataHandler;
+            return SharedDataHandler.Instance;
         }
     }
     protected LevelChanger LVLC
     {
         get
         {
-            return LevelChanger.Instance as LevelChanger;
+            return LevelChanger.Instance;
         }
     }
     protected SubtitleManager SUBM
     {
         get
         {
-            return SubtitleManager.Instance as SubtitleManager;
+            return SubtitleManager.Instance;
         }
     }
     protected SpeakManager SPKM
     {
         get
         {
-            return SpeakManager.Instance as SpeakManager;
+            return SpeakManager.Instance;
         }
     }
     protected GameManager GM
     {
         get
         {
-            return GameManager.Instance as GameManager;
+            return GameManager.Instance;
         }
     }
     protected Localization LOC
     {
         get
         {
-            return Localization.Instance as Localization;
+            return Localization.Instance;
         }
     }
 

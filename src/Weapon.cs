@@ -36,7 +36,7 @@ public class Weapon : MonoBehaviour
         Invoke("RestartCooldown", weaponCooldown);
 
 
-        GameObject b = Instantiate(bulletPrefab) as GameObject;
+        GameObject b = Instantiate(bulletPrefab);
         
         b.transform.position = muzzlePosition.position;
         b.transform.rotation = muzzlePosition.rotation;
