@@ -94,13 +94,11 @@ public class AutomaticQualityManager : MonoBehaviour {
     {
         if (QualitySettings.GetQualityLevel() > 0)
         {
+            Debug.LogError("DECREASE QUALITY LEVEL TO " + QualitySettings.GetQualityLevel());
+            QualitySettings.DecreaseLevel(true);
+            if (!Camera.main.allowDynamicResolution)
             {
-                Debug.LogError("DECREASE QUALITY LEVEL TO " + QualitySettings.GetQualityLevel());
-                QualitySettings.DecreaseLevel(true);
-                if (!Camera.main.allowDynamicResolution)
-                {
-                    Camera.main.allowDynamicResolution = true;
-                }
+                Camera.main.allowDynamicResolution = true;
             }
         }
         else

@@ -36,7 +36,6 @@ public class Bullet : MonoBehaviour
             // Adds an acceleration of 1 unit/s² along world +z, whatever way the bullet faces.
             bulletVelocity += Vector3.forward * stepSize * Time.deltaTime;
             Vector3 newPosition = currentPosition + bulletVelocity * stepSize * Time.deltaTime;
-            Ray ray = new Ray(currentPosition, newPosition - currentPosition);
 
             RaycastHit hitInfo;
             // The mask is inverted so layers in ignoreLayer are skipped.

@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
             // MaxTimePerPhase. Example: 3 enemies with 1 defeated and only the asteroid limit
             // reached gives 3 - 1 + 1 + 1 = 4. The time term adds no place before the first round
             // has been counted.
-            return (totalEnemies - defeatedEnemies + 1) + (hittedAsteroid >= difficulty.AsteroidToHitToLose ? 1 : 0) + (HittedWall >= difficulty.WallToHitToLose ? 1 : 0) + (currentRound > 0 && raceTimer / currentRound > difficulty.MaxTimePerPhase ? 1 : 0); ;
+            return (totalEnemies - defeatedEnemies + 1) + (hittedAsteroid >= difficulty.AsteroidToHitToLose ? 1 : 0) + (HittedWall >= difficulty.WallToHitToLose ? 1 : 0) + (currentRound > 0 && raceTimer / currentRound > difficulty.MaxTimePerPhase ? 1 : 0);
         }
     }
     void Awake()
@@ -118,7 +118,7 @@ public class GameManager : MonoBehaviour
 
     private void ConfigureLevel()
     {
-        GameObject planet = Instantiate(levelData.planetPrefab);
+        Instantiate(levelData.planetPrefab);
         RenderSettings.skybox = levelData.skybox;
         directionalLightRight.color = levelData.rightLightColor;
         directionalLightLeft.color = levelData.leftLightColor;

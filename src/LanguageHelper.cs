@@ -7,12 +7,10 @@ public class LanguageHelper
     /// </summary>
     public static string Get2LetterISOCodeFromSystemLanguage(SystemLanguage current, bool toLower = false)
     {
-        SystemLanguage language = current;
-
         // Languages with no case below, and Unknown, fall back to "EN".
         string languageCode = "EN";
 
-        switch (language)
+        switch (current)
         {
             case SystemLanguage.Afrikaans:
                 languageCode = "AF";
