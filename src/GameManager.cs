@@ -784,7 +784,7 @@ public class GameManager : MonoBehaviour
     {
         currentPhaseObstacleAmount++;
         print("currentPhaseObstacleAmount++ " + currentPhaseObstacleAmount);
-        GameObject gameObject = Instantiate(go);
+        GameObject obstacle = Instantiate(go);
         int idx = spawnPointsIndex != -1 ? spawnPointsIndex : UnityEngine.Random.Range(0, spawnPoints.Length);
         print("idx 1: " + idx);
         while (currentObstaclesSpawnedIndexes.Contains(idx))
@@ -794,19 +794,19 @@ public class GameManager : MonoBehaviour
         }
         print("idx final: " + idx);
         currentObstaclesSpawnedIndexes.Add(idx);
-        gameObject.transform.position = spawnPoints[idx].position;
-        ConstantMovement cMov = gameObject.GetComponent<ConstantMovement>();
+        obstacle.transform.position = spawnPoints[idx].position;
+        ConstantMovement cMov = obstacle.GetComponent<ConstantMovement>();
         if (cMov)
         {
             cMov.setDifficulty(difficulty);
         }
-        Enemy _enemy = gameObject.GetComponent<Enemy>();
-        if (_enemy)
+        Enemy enemy = obstacle.GetComponent<Enemy>();
+        if (enemy)
         {
-            _enemy.setDifficulty(difficulty);
+            enemy.setDifficulty(difficulty);
         }
 
-        return gameObject;
+        return obstacle;
     }
 
     public void ShakeCamera(float amount = 0.04f, float duration = 0.5f)

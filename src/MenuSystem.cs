@@ -224,15 +224,15 @@ public class MenuSystem : MenuView
         optionSubmenu.AddItem("menu_options_gameSpeed", gameSpeedSubmenu, null);
 
 
-        var srt_song = new MenuNode() { Name = "Voice over submenu" };
-        srt_song.AddItem("menu_generic_enable", null, () => { ACM.ToggleVoiceOver(true); SDH.SaveGame(); }, true);
-        srt_song.AddItem("menu_generic_disable", null, () => { ACM.ToggleVoiceOver(false); SDH.SaveGame(); }, true);
-        optionSubmenu.AddItem("menu_options_voiceover", srt_song, null);
+        var voiceOverSubmenu = new MenuNode() { Name = "Voice over submenu" };
+        voiceOverSubmenu.AddItem("menu_generic_enable", null, () => { ACM.ToggleVoiceOver(true); SDH.SaveGame(); }, true);
+        voiceOverSubmenu.AddItem("menu_generic_disable", null, () => { ACM.ToggleVoiceOver(false); SDH.SaveGame(); }, true);
+        optionSubmenu.AddItem("menu_options_voiceover", voiceOverSubmenu, null);
 
-        var srt_onScreen = new MenuNode() { Name = "Text present submenu" };
-        srt_onScreen.AddItem("menu_generic_enable", null, () => { SDH.Data.TextOnScreen = true; SDH.SaveGame(); }, true);
-        srt_onScreen.AddItem("menu_generic_disable", null, () => { SDH.Data.TextOnScreen = false; SDH.SaveGame(); }, true);
-        optionSubmenu.AddItem("menu_options_textPresent", srt_onScreen, null);
+        var textOnScreenSubmenu = new MenuNode() { Name = "Text present submenu" };
+        textOnScreenSubmenu.AddItem("menu_generic_enable", null, () => { SDH.Data.TextOnScreen = true; SDH.SaveGame(); }, true);
+        textOnScreenSubmenu.AddItem("menu_generic_disable", null, () => { SDH.Data.TextOnScreen = false; SDH.SaveGame(); }, true);
+        optionSubmenu.AddItem("menu_options_textPresent", textOnScreenSubmenu, null);
 
         var dyslessiaOption = new MenuNode() { Name = "Dislessia submenu" };
         dyslessiaOption.AddItem("menu_generic_enable", null, () => { SDH.Data.DyslexicMode = true; SDH.SaveGame(); }, true);
@@ -503,9 +503,9 @@ public class MenuSystem : MenuView
 
     void EnableAllTextInCollection(Text[] textCollection)
     {
-        foreach (var text1 in textCollection)
+        foreach (var text in textCollection)
         {
-            text1.gameObject.SetActive(true);
+            text.gameObject.SetActive(true);
         }
     }
     
@@ -578,14 +578,14 @@ public class MenuSystem : MenuView
     {
         var entryIndex = 0;
         var countIndex = panelCollection.Length - 1;
-        int ele = 1;
+        int offset = 1;
         while (countIndex >= 0)
         {
-            entryIndex = GetLoopIndex(menuLocalizationIds, (sum) ? Controller.ActualItemIndex + ele : Controller.ActualItemIndex - ele);
+            entryIndex = GetLoopIndex(menuLocalizationIds, (sum) ? Controller.ActualItemIndex + offset : Controller.ActualItemIndex - offset);
             panelCollection[countIndex].text = LOC.Get(menuLocalizationIds[entryIndex]);
 
             countIndex--;
-            ele++;
+            offset++;
         }
     }
 

@@ -120,7 +120,7 @@ public class PauseMenu : MenuView
         InitMenu();
     }
 
-    void Controller_OnItemChanged(object p, VelteNix.Menu.Controller.MenuItemEventArgs e)
+    void Controller_OnItemChanged(object sender, VelteNix.Menu.Controller.MenuItemEventArgs e)
     {
         PaintUI();
         SFX.EmitAudioOnPosition(Camera.main.transform.position, SFX.UI_Select, 0.8f);
@@ -206,12 +206,9 @@ public class PauseMenu : MenuView
         return prev;
     }
 
-    /// <summary>
-    /// The parameter hides the selectedText field; whichever panel is passed is the one written.
-    /// </summary>
-    private void PaintPanel(TMP_Text selectedText, int index)
+    private void PaintPanel(TMP_Text panel, int index)
     {
-        selectedText.text = LOC.Get(menuLocalizationIds[index]);
+        panel.text = LOC.Get(menuLocalizationIds[index]);
     }
 
     private void PaintSelectedItem()

@@ -266,9 +266,8 @@ public class Player : MonoBehaviour
     private void FixedUpdate()
     {
         RaycastHit raycastHit;
-        // This local shadows the field; it records whether an enemy is in the ray this tick, while
-        // this.isLocking tracks the running coroutine.
-        bool isLocking = false;
+        // Whether an enemy is in the ray this tick; the field isLocking tracks the running coroutine.
+        bool enemyInRay = false;
 
         if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward), out raycastHit, maxDistanceDetection))
         {
@@ -294,13 +293,13 @@ public class Player : MonoBehaviour
             {
                 lockEffectAnimatior = raycastHit.transform.gameObject.GetComponent<Enemy>().lockEffectAnimatior;
 
-                isLocking = true;
+                enemyInRay = true;
 
                 // Starts the coroutine once per lock; without the check every physics tick would
                 // restart it.
-                if (!this.isLocking && !canShoot)
+                if (!isLocking && !canShoot)
                 {
-                    this.isLocking = true;
+                    isLocking = true;
                     StartCoroutine("LockEnemy", raycastHit.transform.gameObject);
                 }
             }
@@ -315,9 +314,9 @@ public class Player : MonoBehaviour
         }
 
         // Losing sight of the enemy cancels both a lock in progress and an armed weapon.
-        if (!isLocking)
+        if (!enemyInRay)
         {
-            if (this.isLocking || canShoot)
+            if (isLocking || canShoot)
             {
                 CancelLocking();
             }

@@ -15,7 +15,7 @@ public class TranslateText : MonoBehaviour
     private bool changeFont = true;
 
     private TMP_Text tmpText;
-    private Text tmpText_uu;
+    private Text legacyText;
     private string textString;
 
     protected SFXManager SFX { get { return SFXManager.Instance; } }
@@ -32,7 +32,7 @@ public class TranslateText : MonoBehaviour
         // GetComponentInChildren checks this object first, then its children. The legacy Text is
         // looked up only on this object.
         tmpText = gameObject.GetComponentInChildren<TMP_Text>();
-        tmpText_uu = gameObject.GetComponent<Text>();
+        legacyText = gameObject.GetComponent<Text>();
         if (tmpText != null)
         {
             // The key is taken before Translate overwrites the text.
@@ -81,9 +81,9 @@ public class TranslateText : MonoBehaviour
                 tmpText.font = ACM.dyslexicFontAsset;
             }
 
-            if (tmpText_uu != null)
+            if (legacyText != null)
             {
-                tmpText_uu.font = ACM.dysFontAsset;
+                legacyText.font = ACM.dysFontAsset;
             }
         }
         else
@@ -93,9 +93,9 @@ public class TranslateText : MonoBehaviour
                 tmpText.font = ACM.standardFontAsset;
             }
 
-            if (tmpText_uu != null)
+            if (legacyText != null)
             {
-                tmpText_uu.font = ACM.stdFontAsset;
+                legacyText.font = ACM.stdFontAsset;
             }
         }
     }
