@@ -25,6 +25,8 @@ public class LanguageHelper
                 
                 break;
             case SystemLanguage.Belarusian:
+                // Belarusian maps to "BY" and Ukrainian to "UK", so lookups must use these exact
+                // strings.
                 languageCode = "BY";
                 
                 break;
@@ -127,8 +129,6 @@ public class LanguageHelper
                 
                 break;
             case SystemLanguage.Romanian:
-                // Belarusian maps to "BY" and Ukrainian to "UK", so lookups must use these exact
-                // strings.
                 languageCode = "RO";
                 
                 break;

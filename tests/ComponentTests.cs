@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 17: components a scene can hold, each in a short host beside the game's managers.</summary>
+/// <summary>Components a scene can hold, each in a short host beside the game's managers.</summary>
 public class ComponentTests
 {
     static Play Host() => new Play().ToMainMenu();

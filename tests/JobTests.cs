@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job of ../shared/JOBS.md, through the example's scenes.</summary>
+/// <summary>One short test for each thing a player can do, through the example's scenes.</summary>
 public class JobTests
 {
     [Fact]

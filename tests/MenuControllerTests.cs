@@ -8,7 +8,7 @@ using VelteNix.Menu.Controller;
 using VelteNix.Menu.Model;
 using Xunit;
 
-/// <summary>Job 18, the menu library, and the rules the menus rest on.</summary>
+/// <summary>The menu library, and the rules the menus rest on.</summary>
 public class MenuControllerTests
 {
     static MenuNode Tree(out MenuNode sub, Action action = null)
